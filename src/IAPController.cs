@@ -1,0 +1,24 @@
+using System;
+using Soomla.Store;
+using UnityEngine;
+using IAP = IAPController;
+
+public class IAPController : MonoBehaviour
+{
+    public static IAP instance;
+
+    private void Awake()
+    {
+        instance = this;
+    }
+
+    /// <summary>
+    /// Passes straight through to IAPMobile, which must already exist in the scene.
+    /// </summary>
+    public void BuyIAP(string id, Action action)
+    {
+        {
+            IAPMobile.instance.Buy(id, action);
+        }
+    }
+}
