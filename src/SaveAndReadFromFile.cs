@@ -42,5 +42,7 @@ public class SaveAndReadFromFile : MonoBehaviour {
         string FileName = "level" + level + ".txt";
 
         string path = Application.dataPath + "/Resources/Json/";
+        System.IO.Directory.CreateDirectory(path);
+        System.IO.File.WriteAllText(path + FileName, json);
     }
 }

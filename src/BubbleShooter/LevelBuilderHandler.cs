@@ -168,10 +168,11 @@ public class LevelBuilderHandler : MonoBehaviour {
             return;
         }
         
-        // An empty field is only logged; the int.Parse below will then throw.
+        // An empty field is logged and nothing is saved.
         if (LevelInputField.text.Length == 0)
         {
             UnityEngine.Debug.LogError("no level input");
+            return;
         }
         
         Data = new LevelData();
@@ -194,6 +195,7 @@ public class LevelBuilderHandler : MonoBehaviour {
         if (LevelInputField.text.Length == 0)
         {
             UnityEngine.Debug.LogError("no level input");
+            return;
         }
         
         Data = new LevelData();
@@ -209,6 +211,7 @@ public class LevelBuilderHandler : MonoBehaviour {
         if (LevelInputField.text.Length == 0)
         {
             UnityEngine.Debug.LogError("no level input");
+            return;
         }
         
         Data = new LevelData();
@@ -224,6 +227,7 @@ public class LevelBuilderHandler : MonoBehaviour {
         if (WebLevelInputField.text.Length == 0)
         {
             UnityEngine.Debug.LogError("no level input");
+            return;
         }
         
         Data = new LevelData();

@@ -1,0 +1,235 @@
+using System;
+using System.Collections;
+using System.Globalization;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.UI;
+using BubbleShooter;
+
+namespace Example
+{
+    /// <summary>
+    /// Starts a scene on the stand-in engine and runs typed commands, one a line, until the input
+    /// ends: list, show, click, type, mouse, key, wait, scene.
+    /// </summary>
+    public static class Program
+    {
+        public static void Main(string[] args)
+        {
+            Start(args.Length > 0 ? args[0] : "Map");
+            string line;
+            while ((line = Console.ReadLine()) != null)
+            {
+                Run(line);
+            }
+        }
+
+        public static void Start(string scene)
+        {
+            Host.SceneBuilder = Scenes.Build;
+            if (scene == "GameBbl" && GameHandler.CurrentLevelData == null)
+            {
+                // Started directly, the game plays level 1 as the map's Play would.
+                GameHandler.CurrentLevel = 1;
+                GameHandler.CurrentLevelData = SaveAndReadFromFile.ReadFile(1);
+            }
+            Load(scene);
+        }
+
+        static void Load(string scene)
+        {
+            Host.LoadScene(scene);
+            Scenes.NameCells();
+            Host.Frame();
+            AfterInput();
+        }
+
+        /// <summary>A scene asked for by a click or a frame is built, and its cells named.</summary>
+        static void AfterInput()
+        {
+            string before = Host.CurrentScene;
+            Host.AfterFrame();
+            if (Host.CurrentScene != before)
+            {
+                Scenes.NameCells();
+            }
+        }
+
+        public static void Run(string line)
+        {
+            string[] w = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            if (w.Length == 0)
+            {
+                return;
+            }
+            try
+            {
+                switch (w[0])
+                {
+                    case "list":
+                        foreach (GameObject go in Host.Objects)
+                        {
+                            if (go.activeInHierarchy)
+                            {
+                                Console.WriteLine(go.name);
+                            }
+                        }
+                        break;
+                    case "show": Show(Find(w[1])); break;
+                    case "click": Click(Find(w[1]), w[2], w); break;
+                    case "type": Find(w[1]).GetComponent<InputField>().text = line.Trim().Substring(line.Trim().IndexOf(w[1]) + w[1].Length).Trim(); break;
+                    case "mouse":
+                        Input.mousePosition = new Vector3(Number(w[1]), Number(w[2]), 0);
+                        if (w.Length > 3)
+                        {
+                            Input.presses.Enqueue(w[3] == "down");
+                        }
+                        break;
+                    case "key":
+                        KeyCode key = (KeyCode)Enum.Parse(typeof(KeyCode), w[1]);
+                        if (w[2] == "down")
+                        {
+                            Input.keys.Add(key);
+                        }
+                        else
+                        {
+                            Input.keys.Remove(key);
+                        }
+                        break;
+                    case "wait":
+                        for (int i = (int)Math.Round(Number(w[1]) / Time.deltaTime); i > 0; i--)
+                        {
+                            Host.Frame();
+                            AfterInput();
+                        }
+                        break;
+                    case "scene": Load(w[1]); break;
+                    default: Console.WriteLine("unknown command: " + w[0]); break;
+                }
+            }
+            catch (Exception e)
+            {
+                Console.WriteLine("[Exception] " + (e is TargetInvocationException ? e.InnerException : e));
+            }
+            AfterInput();
+        }
+
+        static float Number(string s)
+        {
+            return float.Parse(s, CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>An object by name, active ones first.</summary>
+        static GameObject Find(string name)
+        {
+            GameObject found = GameObject.Find(name);
+            foreach (GameObject go in Host.Objects)
+            {
+                if (found == null && go.name == name)
+                {
+                    found = go;
+                }
+            }
+            if (found == null)
+            {
+                throw new ArgumentException("no object " + name);
+            }
+            return found;
+        }
+
+        static void Show(GameObject go)
+        {
+            Console.WriteLine(go.name + ": active " + go.activeInHierarchy + ", position " + go.transform.position + ", scale " + go.transform.localScale);
+            foreach (Component c in go.Components)
+            {
+                Console.WriteLine("  " + c.GetType().Name);
+                foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
+                {
+                    if (f.DeclaringType != typeof(Component) && !typeof(Delegate).IsAssignableFrom(f.FieldType))
+                    {
+                        Console.WriteLine("    " + f.Name + " = " + Format(f.GetValue(c)));
+                    }
+                }
+                PropertyInfo value = c.GetType().GetProperty("value");
+                if (value != null)
+                {
+                    Console.WriteLine("    value = " + Format(value.GetValue(c)));
+                }
+            }
+        }
+
+        static string Format(object v)
+        {
+            if (v is string || v == null || !(v is IEnumerable))
+            {
+                return v == null ? "null" : v.ToString();
+            }
+            System.Collections.Generic.List<string> items = new System.Collections.Generic.List<string>();
+            foreach (object item in (IEnumerable)v)
+            {
+                items.Add(Format(item));
+            }
+            return "[" + string.Join(", ", items) + "]";
+        }
+
+        /// <summary>
+        /// A UI click: calls the public method (or raises the public delegate field) of that name on
+        /// the object's component. Arguments are numbers, words, enum names or object names; an
+        /// Action argument is a callback that prints that it ran.
+        /// </summary>
+        static void Click(GameObject go, string method, string[] w)
+        {
+            int argc = w.Length - 3;
+            foreach (Component c in go.Components)
+            {
+                foreach (MethodInfo m in c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public))
+                {
+                    if (m.Name == method && m.GetParameters().Length == argc)
+                    {
+                        m.Invoke(c, Args(m.GetParameters(), w));
+                        return;
+                    }
+                }
+                FieldInfo f = c.GetType().GetField(method);
+                if (f != null && f.GetValue(c) is Delegate)
+                {
+                    Delegate d = (Delegate)f.GetValue(c);
+                    d.DynamicInvoke(Args(d.Method.GetParameters(), w));
+                    return;
+                }
+            }
+            throw new ArgumentException("no method " + method + " with " + argc + " arguments on " + go.name);
+        }
+
+        static object[] Args(ParameterInfo[] ps, string[] w)
+        {
+            object[] args = new object[ps.Length];
+            for (int i = 0; i < ps.Length; i++)
+            {
+                Type t = ps[i].ParameterType;
+                string a = w[3 + i];
+                if (t == typeof(Action))
+                {
+                    args[i] = (Action)(() => Console.WriteLine("[Callback] " + a));
+                }
+                else if (t.IsEnum)
+                {
+                    args[i] = Enum.Parse(t, a);
+                }
+                else if (t == typeof(GameObject))
+                {
+                    args[i] = Find(a);
+                }
+                else if (typeof(Component).IsAssignableFrom(t))
+                {
+                    args[i] = Find(a).GetComponent(t);
+                }
+                else
+                {
+                    args[i] = Convert.ChangeType(a, t, CultureInfo.InvariantCulture);
+                }
+            }
+            return args;
+        }
+    }
+}

@@ -1,0 +1,42 @@
+using UnityEngine;
+
+namespace BubbleShooter
+{
+    /// <summary>
+    /// Scores popped and fallen balls.
+    /// </summary>
+    public class GameEvents : MonoBehaviour
+    {
+        public static GameEvents instance;
+
+        public const int DestroyedBallScore = 10;
+        public const int FallenBallScore = 20;
+
+        public int Score;
+
+        void Awake()
+        {
+            instance = this;
+        }
+
+        public void OnBallDestroyed(Ball ball)
+        {
+            AddScore(ball, DestroyedBallScore);
+        }
+
+        public void OnBallFallDown(Ball ball)
+        {
+            AddScore(ball, FallenBallScore);
+        }
+
+        void AddScore(Ball ball, int amount)
+        {
+            Score += amount;
+            GameGui.instance.OnScoreChange(Score);
+            if (GameHandler.ShowVisual())
+            {
+                BallsAnimations.instance.CreateAddScoreText(ball.GridCell != null ? ball.GridCell.LocalPositionInParent : ball.transform.localPosition, amount, false);
+            }
+        }
+    }
+}
