@@ -167,6 +167,11 @@ namespace Example
             System.Collections.Generic.List<string> items = new System.Collections.Generic.List<string>();
             foreach (object item in (IEnumerable)v)
             {
+                if (items.Count == 12)
+                {
+                    items.Add("...");
+                    break;
+                }
                 items.Add(Format(item));
             }
             return "[" + string.Join(", ", items) + "]";

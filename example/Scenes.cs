@@ -199,7 +199,7 @@ namespace Example
             r.BallPrefab = Hidden(BallObject("Ball", null, r.Balls[1]).transform).gameObject;
             r.BubbleExplode = Hidden(Obj("BubbleExplode").transform).gameObject;
             r.BombExplode = Hidden(Obj("BombExplode").transform).gameObject;
-            r.ScoreText = Hidden(Add<TextMesh>("ScoreText")).gameObject;
+            r.ScoreText = Hidden(Add<TextMesh>("ScorePopup")).gameObject;
             Sounds("Pop", "Click", "BoostClicked", "BoostReady");
             Add<PanelController>("PanelController");
 

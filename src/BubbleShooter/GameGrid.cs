@@ -21,7 +21,7 @@ namespace BubbleShooter
         /// <summary>
         /// Indexed [x][y] like LevelBuilderGrid.AllCellsDic; null where no cell exists.
         /// </summary>
-        List<List<GridBallCell>> AllCells = new List<List<GridBallCell>>();
+        public List<List<GridBallCell>> AllCells = new List<List<GridBallCell>>();
 
         void Awake()
         {
