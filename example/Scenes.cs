@@ -256,7 +256,7 @@ namespace Example
 
         static void Map()
         {
-            Transform canvas = CameraAndCanvas(8);
+            // The services come first, so they are awake when the canvas's popup asks for them.
             References();
             Sounds("Click");
             Add<PanelController>("PanelController");
@@ -267,6 +267,7 @@ namespace Example
             CrossPromotion promotion = Add<CrossPromotion>("CrossPromotion");
             promotion.RecivedTexture = new Texture2D(512, 512) { name = "promotion" };
             promotion.RecivedPackageId = "com.example.othergame";
+            Transform canvas = CameraAndCanvas(8);
             Add<CrossPromotionAd>("CrossPromotionAd", canvas, true).img = Add<Image>("CrossPromotionImage", canvas, true);
 
             Transform map = Obj("Map", canvas, true).transform;
