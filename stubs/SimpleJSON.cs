@@ -12,13 +12,11 @@ namespace SimpleJSON
         public virtual JSONNode this[string key]
         {
             get { return null; }
-            set { }
         }
 
         public virtual JSONNode this[int index]
         {
             get { return null; }
-            set { }
         }
 
         public virtual int Count
@@ -182,7 +180,6 @@ namespace SimpleJSON
                 JSONNode node;
                 return items.TryGetValue(key, out node) ? node : null;
             }
-            set { items[key] = value; }
         }
 
         public override int Count
@@ -213,7 +210,6 @@ namespace SimpleJSON
         public override JSONNode this[int index]
         {
             get { return index >= 0 && index < items.Count ? items[index] : null; }
-            set { items[index] = value; }
         }
 
         public override int Count

@@ -214,8 +214,11 @@ namespace Tests
                 Assert.True(bomb.Effect.gameObject.activeSelf);
                 Assert.True(bomb.Finger.activeSelf);
                 Assert.False(bomb.Plus.activeSelf);
+                Vector3 fingerRest = bomb.Finger.transform.localPosition;
                 game.Run("wait 1.1");
                 Assert.Equal(1, bomb.Fill.fillAmount);
+                // The hint finger bobs up along its own up axis.
+                Assert.True(bomb.Finger.transform.localPosition.y > fingerRest.y + 10);
 
                 for (int i = 0; i < 6; i++)
                 {

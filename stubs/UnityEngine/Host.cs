@@ -130,15 +130,6 @@ namespace UnityEngine
             }
         }
 
-        public static void Wait(float seconds)
-        {
-            int frames = (int)Math.Round(seconds / Time.deltaTime);
-            for (int i = 0; i < frames; i++)
-            {
-                Frame();
-            }
-        }
-
         static bool Live(Behaviour b)
         {
             return !b.destroyed && b.enabled && b.gameObject.activeInHierarchy;

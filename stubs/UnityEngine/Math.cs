@@ -78,7 +78,6 @@ namespace UnityEngine
             this.y = y;
         }
 
-        public static Vector2 operator -(Vector2 a) { return new Vector2(-a.x, -a.y); }
         public override string ToString() { return ((Vector3)this).ToString(); }
     }
 

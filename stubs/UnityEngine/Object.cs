@@ -56,17 +56,6 @@ namespace UnityEngine
             return name;
         }
 
-        public static void Destroy(Object obj)
-        {
-            GameObject go = obj as GameObject;
-            if (go != null)
-            {
-                go.SetActive(false);
-                go.transform.SetParent(null, false);
-                go.DestroyTree();
-            }
-        }
-
         /// <summary>
         /// Deep copy of a GameObject (or of a component's GameObject) with its children and
         /// components; references inside the copy point at the copy.
@@ -177,10 +166,6 @@ namespace UnityEngine
         public bool activeSelf { get; internal set; }
         public string tag = "Untagged";
         public int layer;
-
-        public GameObject(string name) : this(name, false)
-        {
-        }
 
         public GameObject(string name, bool rect)
         {

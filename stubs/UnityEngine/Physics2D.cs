@@ -17,14 +17,13 @@ namespace UnityEngine
 
     public class Sprite : Object
     {
-        public Texture2D texture;
         public Rect rect;
-        public Vector2 pivot;
         public float pixelsPerUnit;
 
+        /// <summary>The pivot is not kept: nothing draws.</summary>
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100)
         {
-            return new Sprite { texture = texture, rect = rect, pivot = pivot, pixelsPerUnit = pixelsPerUnit, name = texture.name };
+            return new Sprite { rect = rect, pixelsPerUnit = pixelsPerUnit, name = texture.name };
         }
     }
 
@@ -56,12 +55,11 @@ namespace UnityEngine
     {
         public Vector2 velocity;
         public bool isKinematic;
-        public float gravityScale = 1;
-        public float mass = 1;
 
+        /// <summary>A force on a body of mass 1 for one step.</summary>
         public void AddForce(Vector2 force)
         {
-            velocity = new Vector2(velocity.x + force.x / mass * Time.deltaTime, velocity.y + force.y / mass * Time.deltaTime);
+            velocity = new Vector2(velocity.x + force.x * Time.deltaTime, velocity.y + force.y * Time.deltaTime);
         }
 
         /// <summary>One physics step: gravity unless kinematic, then the velocity moves the body.</summary>
@@ -69,7 +67,7 @@ namespace UnityEngine
         {
             if (!isKinematic)
             {
-                velocity.y -= 9.81f * gravityScale * dt;
+                velocity.y -= 9.81f * dt;
             }
             transform.position += (Vector3)velocity * dt;
         }

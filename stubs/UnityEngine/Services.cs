@@ -15,7 +15,7 @@ namespace UnityEngine
         public static float deltaTime = .02f;
     }
 
-    public enum KeyCode { None, Space, Escape, LeftShift, RightShift }
+    public enum KeyCode { LeftShift, RightShift }
 
     public static class Input
     {
@@ -203,11 +203,6 @@ namespace UnityEngine
             {
                 error = e.InnerException != null ? e.InnerException.Message : e.Message;
             }
-        }
-
-        public bool isDone
-        {
-            get { return task.IsCompleted; }
         }
 
         internal void Wait()
