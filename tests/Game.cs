@@ -27,7 +27,9 @@ namespace Tests
 
         static Game()
         {
+            // .NET reads http_proxy before HTTP_PROXY, so both point at the levels server's port.
             Environment.SetEnvironmentVariable("HTTP_PROXY", "http://127.0.0.1:" + ServerPort);
+            Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + ServerPort);
         }
 
         public Game(string scene, bool withLevelFiles = true)
