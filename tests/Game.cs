@@ -30,6 +30,8 @@ namespace Tests
             // .NET reads http_proxy before HTTP_PROXY, so both point at the levels server's port.
             Environment.SetEnvironmentVariable("HTTP_PROXY", "http://127.0.0.1:" + ServerPort);
             Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + ServerPort);
+            Environment.SetEnvironmentVariable("no_proxy", null);
+            Environment.SetEnvironmentVariable("NO_PROXY", null);
         }
 
         public Game(string scene, bool withLevelFiles = true)
