@@ -27,6 +27,7 @@ namespace Example
         public static void Start(string scene)
         {
             Host.SceneBuilder = Scenes.Build;
+            Host.SceneLoaded = Scenes.NameCells;
             if (scene == "GameBbl" && GameHandler.CurrentLevelData == null)
             {
                 // Started directly, the game plays level 1 as the map's Play would.
@@ -39,20 +40,7 @@ namespace Example
         static void Load(string scene)
         {
             Host.LoadScene(scene);
-            Scenes.NameCells();
             Host.Frame();
-            AfterInput();
-        }
-
-        /// <summary>A scene asked for by a click or a frame is built, and its cells named.</summary>
-        static void AfterInput()
-        {
-            string before = Host.CurrentScene;
-            Host.AfterFrame();
-            if (Host.CurrentScene != before)
-            {
-                Scenes.NameCells();
-            }
         }
 
         public static void Run(string line)
@@ -100,7 +88,6 @@ namespace Example
                         for (int i = (int)Math.Round(Number(w[1]) / Time.deltaTime); i > 0; i--)
                         {
                             Host.Frame();
-                            AfterInput();
                         }
                         break;
                     case "scene": Load(w[1]); break;
@@ -111,7 +98,8 @@ namespace Example
             {
                 Console.WriteLine("[Exception] " + (e is TargetInvocationException ? e.InnerException : e));
             }
-            AfterInput();
+            // A scene asked for by a click is built after it.
+            Host.AfterFrame();
         }
 
         static float Number(string s)

@@ -24,7 +24,7 @@ namespace Example
             }
         }
 
-        /// <summary>Names the editor's grid cells by index once the grid is built, so commands can reach them.</summary>
+        /// <summary>Names the editor's grid cells by index once a scene's grid is built, so commands can reach them.</summary>
         public static void NameCells()
         {
             if (Host.CurrentScene == "LevelBuilder")

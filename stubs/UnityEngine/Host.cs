@@ -18,6 +18,8 @@ namespace UnityEngine
 
         /// <summary>Builds a scene's objects by name; set by the host.</summary>
         public static Action<string> SceneBuilder;
+        /// <summary>Runs once a loaded scene's objects are awake; set by the host.</summary>
+        public static Action SceneLoaded;
         public static string CurrentScene;
 
         /// <summary>Every live object, in creation order.</summary>
@@ -60,6 +62,10 @@ namespace UnityEngine
                 {
                     go.ActivateTree(true);
                 }
+            }
+            if (SceneLoaded != null)
+            {
+                SceneLoaded();
             }
         }
 
