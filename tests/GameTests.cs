@@ -193,8 +193,8 @@ namespace Tests
                 game.Run("wait 0.06");
                 Assert.Equal("1", GameGui.instance.MovesText.text);
                 game.Run("wait 0.6");
-                // 200 for each shot and 10 for the ball it pops.
-                Assert.Equal("420", Score());
+                // 200 for each shot; the thrown ball is not on the grid and scores nothing.
+                Assert.Equal("400", Score());
                 Assert.Equal(2, game.Output.Split("[Callback] done").Length - 1);
                 Assert.Equal(9, GameGrid.instance.ColorsCount[1]);
             }

@@ -70,6 +70,8 @@ namespace Tests
                 Assert.Equal(2, Button(0).LevelId);
                 game.Run("mouse 500 500 up", "wait 0.04");
                 float released = map.localPosition.y;
+                // The glide's first step is in the release frame: twice the last drag, a tenth of it, then 0.9 of that.
+                Assert.Equal(-300 - 40 - 36, released, 1);
                 Assert.False(MapDrag.instance.IsDragging);
                 game.Run("wait 2");
                 Assert.True(map.localPosition.y < released - 100);
@@ -119,6 +121,8 @@ namespace Tests
                 Assert.Equal(Vector3.one, StartGamePanel.instance.Stars[0].localScale);
                 Assert.Equal(Vector3.zero, StartGamePanel.instance.Stars[1].localScale);
                 Assert.Equal("Top Score : 0", StartGamePanel.instance.TopScoreText.text);
+                game.Run("click StartGamePanel PlayOnClick", "wait 0.02");
+                Assert.Contains("[Error] level 2 was not found", game.Output);
             }
         }
 

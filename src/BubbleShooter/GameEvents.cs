@@ -3,7 +3,7 @@ using UnityEngine;
 namespace BubbleShooter
 {
     /// <summary>
-    /// Scores popped and fallen balls.
+    /// Scores popped and fallen balls that sit on the grid.
     /// </summary>
     public class GameEvents : MonoBehaviour
     {
@@ -31,11 +31,15 @@ namespace BubbleShooter
 
         void AddScore(Ball ball, int amount)
         {
+            if (ball.GridCell == null)
+            {
+                return;
+            }
             Score += amount;
             GameGui.instance.OnScoreChange(Score);
             if (GameHandler.ShowVisual())
             {
-                BallsAnimations.instance.CreateAddScoreText(ball.GridCell != null ? ball.GridCell.LocalPositionInParent : ball.transform.localPosition, amount, false);
+                BallsAnimations.instance.CreateAddScoreText(ball.GridCell.LocalPositionInParent, amount, false);
             }
         }
     }

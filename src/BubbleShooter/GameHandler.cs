@@ -4,7 +4,7 @@ using UnityEngine;
 namespace BubbleShooter
 {
     /// <summary>
-    /// Game scene start: builds the level passed in CurrentLevelData and raises the shot's events.
+    /// Game scene start: builds the level passed in CurrentLevelData and holds the events that a shot raises.
     /// </summary>
     public class GameHandler : MonoBehaviour
     {
@@ -27,6 +27,7 @@ namespace BubbleShooter
         void Start()
         {
             LevelData data = new LevelData();
+            data.Level = CurrentLevel;
             data.LoadWithString(CurrentLevelData);
             GameGrid.instance.Create(data);
             GameGui.instance.OnMovesChange(data.MovesMax);

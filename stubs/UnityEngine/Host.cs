@@ -75,6 +75,8 @@ namespace UnityEngine
             Time.time += Time.deltaTime;
             Input.BeginFrame();
             Behaviour[] all = behaviours.ToArray();
+            // A coroutine started during this frame takes its next step in the next one.
+            Coroutine[] running = coroutines.ToArray();
             foreach (Behaviour b in all)
             {
                 if (Live(b) && !b.started)
@@ -105,7 +107,7 @@ namespace UnityEngine
                     Send(b, "Update");
                 }
             }
-            foreach (Coroutine co in coroutines.ToArray())
+            foreach (Coroutine co in running)
             {
                 if (!co.done && co.Ready && co.owner.gameObject.activeInHierarchy && !co.owner.destroyed)
                 {
