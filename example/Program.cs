@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Reflection;
 using UnityEngine;
@@ -50,6 +51,7 @@ namespace Example
             {
                 return;
             }
+            Scenes.NameCells();
             try
             {
                 switch (w[0])
@@ -152,7 +154,7 @@ namespace Example
             {
                 return v == null ? "null" : v.ToString();
             }
-            System.Collections.Generic.List<string> items = new System.Collections.Generic.List<string>();
+            List<string> items = new List<string>();
             foreach (object item in (IEnumerable)v)
             {
                 if (items.Count == 12)
@@ -167,62 +169,117 @@ namespace Example
 
         /// <summary>
         /// A UI click: calls the public method (or raises the public delegate field) of that name on
-        /// the object's component. Arguments are numbers, words, enum names or object names; an
-        /// Action argument is a callback that prints that it ran.
+        /// the object's component, and prints its out parameters. A button that is not interactable
+        /// takes no click, and an event that nobody listens to does nothing.
         /// </summary>
         static void Click(GameObject go, string method, string[] w)
         {
             int argc = w.Length - 3;
+            Button button = go.GetComponent<Button>();
+            if (button != null && !button.interactable)
+            {
+                return;
+            }
             foreach (Component c in go.Components)
             {
                 foreach (MethodInfo m in c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public))
                 {
-                    if (m.Name == method && m.GetParameters().Length == argc)
+                    ParameterInfo[] ps = m.GetParameters();
+                    if (m.Name == method && Array.FindAll(ps, p => !p.IsOut).Length == argc)
                     {
-                        m.Invoke(c, Args(m.GetParameters(), w));
+                        object[] args = Args(ps, w);
+                        m.Invoke(c, args);
+                        for (int i = 0; i < ps.Length; i++)
+                        {
+                            if (ps[i].IsOut)
+                            {
+                                Console.WriteLine(ps[i].Name + " = " + Format(args[i]));
+                            }
+                        }
                         return;
                     }
                 }
                 FieldInfo f = c.GetType().GetField(method);
-                if (f != null && f.GetValue(c) is Delegate)
+                if (f != null && typeof(Delegate).IsAssignableFrom(f.FieldType))
                 {
                     Delegate d = (Delegate)f.GetValue(c);
-                    d.DynamicInvoke(Args(d.Method.GetParameters(), w));
+                    if (d != null)
+                    {
+                        d.DynamicInvoke(Args(f.FieldType.GetMethod("Invoke").GetParameters(), w));
+                    }
                     return;
                 }
             }
             throw new ArgumentException("no method " + method + " with " + argc + " arguments on " + go.name);
         }
 
+        /// <summary>The typed words for the parameters that are not out parameters, in order.</summary>
         static object[] Args(ParameterInfo[] ps, string[] w)
         {
             object[] args = new object[ps.Length];
+            int word = 3;
             for (int i = 0; i < ps.Length; i++)
             {
-                Type t = ps[i].ParameterType;
-                string a = w[3 + i];
-                if (t == typeof(Action))
+                if (!ps[i].IsOut)
                 {
-                    args[i] = (Action)(() => Console.WriteLine("[Callback] " + a));
-                }
-                else if (t.IsEnum)
-                {
-                    args[i] = Enum.Parse(t, a);
-                }
-                else if (t == typeof(GameObject))
-                {
-                    args[i] = Find(a);
-                }
-                else if (typeof(Component).IsAssignableFrom(t))
-                {
-                    args[i] = Find(a).GetComponent(t);
-                }
-                else
-                {
-                    args[i] = Convert.ChangeType(a, t, CultureInfo.InvariantCulture);
+                    args[i] = Arg(ps[i].ParameterType, w[word++]);
                 }
             }
             return args;
+        }
+
+        /// <summary>
+        /// A number, word or enum name; an object name for a GameObject or component, names joined
+        /// by commas for a list; x,y for a Vector3; X_Y for GameGrid's cell; x,y;x,y;... for a
+        /// shot's hit points; an Action prints that it ran.
+        /// </summary>
+        static object Arg(Type t, string a)
+        {
+            if (t == typeof(Action))
+            {
+                return (Action)(() => Console.WriteLine("[Callback] " + a));
+            }
+            if (t.IsEnum)
+            {
+                return Enum.Parse(t, a);
+            }
+            if (t == typeof(GameObject))
+            {
+                return Find(a);
+            }
+            if (typeof(Component).IsAssignableFrom(t))
+            {
+                return Find(a).GetComponent(t);
+            }
+            if (t == typeof(Vector3))
+            {
+                string[] xy = a.Split(',');
+                return new Vector3(Number(xy[0]), Number(xy[1]), 0);
+            }
+            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
+            {
+                IList list = (IList)Activator.CreateInstance(t);
+                foreach (string item in a.Split(','))
+                {
+                    list.Add(Arg(t.GetGenericArguments()[0], item));
+                }
+                return list;
+            }
+            if (t == typeof(GridBallCell))
+            {
+                string[] xy = a.Split('_');
+                return GameGrid.instance.AllCells[int.Parse(xy[0])][int.Parse(xy[1])];
+            }
+            if (t == typeof(ShootBallData))
+            {
+                ShootBallData data = new ShootBallData();
+                foreach (string point in a.Split(';'))
+                {
+                    data.HitPoints.Add((Vector3)Arg(typeof(Vector3), point));
+                }
+                return data;
+            }
+            return Convert.ChangeType(a, t, CultureInfo.InvariantCulture);
         }
     }
 }

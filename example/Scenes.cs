@@ -24,7 +24,7 @@ namespace Example
             }
         }
 
-        /// <summary>Names the editor's grid cells by index once a scene's grid is built, so commands can reach them.</summary>
+        /// <summary>Names the editor's grid cells and the game grid's balls by index once the grid is built, so commands can reach them.</summary>
         public static void NameCells()
         {
             if (Host.CurrentScene == "LevelBuilder")
@@ -42,6 +42,20 @@ namespace Example
                 foreach (BrickBreaker.LevelBuilderBrickCell cell in BrickBreaker.LevelBuilderGridBrick.instance.AllCells)
                 {
                     cell.gameObject.name = "BrickCell_" + cell.IndexX + "_" + cell.IndexY;
+                }
+            }
+            if (Host.CurrentScene == "GameBbl")
+            {
+                // The grid is built in GameHandler's Start, so its balls are named from the next command on.
+                for (int x = 0; x < GameGrid.instance.AllCells.Count; x++)
+                {
+                    for (int y = 0; y < GameGrid.instance.AllCells[x].Count; y++)
+                    {
+                        if (GameGrid.instance.AllCells[x][y] != null && GameGrid.instance.AllCells[x][y].ContainedBall != null)
+                        {
+                            GameGrid.instance.AllCells[x][y].ContainedBall.gameObject.name = "Ball_" + x + "_" + y;
+                        }
+                    }
                 }
             }
         }
@@ -268,7 +282,8 @@ namespace Example
             promotion.RecivedTexture = new Texture2D(512, 512) { name = "promotion" };
             promotion.RecivedPackageId = "com.example.othergame";
             Transform canvas = CameraAndCanvas(8);
-            Add<CrossPromotionAd>("CrossPromotionAd", canvas, true).img = Add<Image>("CrossPromotionImage", canvas, true);
+            CrossPromotionAd ad = Add<CrossPromotionAd>("CrossPromotionAd", canvas, true);
+            ad.img = Add<Image>("CrossPromotionImage", ad.transform, true);
 
             Transform map = Obj("Map", canvas, true).transform;
             MapDrag drag = Add<MapDrag>("MapDrag");

@@ -43,9 +43,8 @@ namespace Tests
         {
             using (Game game = new Game("GameBbl"))
             {
-                bool destroyed;
-                BallAt(5, 2).OnHit(BallAt(5, 2), out destroyed);
-                Assert.True(destroyed);
+                game.Run("click Ball_5_2 OnHit Ball_5_2");
+                Assert.Contains("destroyed = True", game.Output);
                 Assert.False(BallAt(5, 2).gameObject.activeSelf);
                 Assert.Equal(Ball.BallType.Green, BallAt(5, 3).type);
                 Assert.Equal(9, GameGrid.instance.ColorsCount[2]);
@@ -56,7 +55,7 @@ namespace Tests
                 // A boosted hitter leaves ice as it is; a forced destroy also scores.
                 BallAt(9, 1).type = Ball.BallType.Ice;
                 PlayerHandler.instance.ShootingBall.boostType = BoostGui.BoostType.Bomb;
-                BallAt(9, 2).OnHit(PlayerHandler.instance.ShootingBall, out destroyed);
+                game.Run("click Ball_9_2 OnHit ShootingBall");
                 Assert.Equal(Ball.BallType.Ice, BallAt(9, 1).type);
                 BallAt(1, 1).ForceDestroy();
                 Assert.Equal("30", Score());
@@ -77,9 +76,9 @@ namespace Tests
                 Assert.Equal(0, GameGrid.instance.ColorsCount[3]);
                 game.Run("click GameHandler OnMoveMade");
                 Assert.Equal(Ball.BallType.Blue, question.type);
-                bool destroyed;
-                question.OnHit(question, out destroyed);
-                game.Run("click GameHandler OnMoveMade");
+                // Once the question ball is gone nobody listens, and the event does nothing.
+                game.Run("click Ball_2_2 OnHit Ball_2_2", "click GameHandler OnMoveMade");
+                Assert.DoesNotContain("[Exception]", game.Output);
                 Assert.Equal(Ball.BallType.Blue, question.type);
                 Assert.Equal(9, GameGrid.instance.ColorsCount[1]);
             }
@@ -131,9 +130,8 @@ namespace Tests
                 Assert.Equal(player.ShootingBallPos.position, player.ShootingBall.transform.position);
 
                 Ball shot = player.ShootingBall;
-                ShootBallData data = new ShootBallData { HitPoints = new List<Vector3> { new Vector3(0, -6, 0), new Vector3(4, 0, 0) } };
                 BallsAnimations.instance.BallShootAnimating = true;
-                BallsAnimations.instance.AnimateBallShoot(shot, data, GameGrid.instance.AllCells[6][3]);
+                game.Run("click BallsAnimations AnimateBallShoot ShootingBall 0,-6;4,0 6_3");
                 game.Run("wait 0.3");
                 Assert.True(BallsAnimations.instance.BallShootAnimating);
                 game.Run("wait 0.5");
@@ -142,7 +140,7 @@ namespace Tests
 
                 // The fireball ends where its path does, then flies on three path lengths and is hit.
                 shot.boostType = BoostGui.BoostType.SuperBall;
-                BallsAnimations.instance.AnimateBallShoot(shot, new ShootBallData { HitPoints = new List<Vector3> { Vector3.zero, new Vector3(0, 2, 0) } }, GameGrid.instance.AllCells[6][3]);
+                game.Run("click BallsAnimations AnimateBallShoot ShootingBall 0,0;0,2 6_3");
                 game.Run("wait 0.2");
                 Assert.True(shot.transform.localPosition.y > 2.5f && shot.transform.localPosition.x == 0);
                 Assert.True(shot.gameObject.activeSelf);
@@ -152,7 +150,8 @@ namespace Tests
 
                 Ball pushed = BallAt(3, 1);
                 Vector3 start = pushed.transform.localPosition;
-                BallsAnimations.instance.AnimateBallHit(new List<Ball> { pushed, BallAt(4, 1) }, start + new Vector3(.9f, 0, 0));
+                // Cell 3_1 is at (-1.8, -0.765) in BallsParent; the point is one ball to its right.
+                game.Run("click BallsAnimations AnimateBallHit Ball_3_1,Ball_4_1 -0.9,-0.765");
                 game.Run("wait 0.04");
                 Assert.True(pushed.transform.localPosition.x < start.x - .05f);
                 game.Run("wait 0.2");

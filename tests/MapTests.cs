@@ -44,6 +44,8 @@ namespace Tests
                 Assert.False(Button(1).ImageIndication.gameObject.activeSelf);
                 Assert.True(Button(2).coin.gameObject.activeSelf);
                 Assert.False(Button(3).ButtonImage.interactable);
+                game.Run("click LevelButton3 OnLevelClick");
+                Assert.Null(PanelController.instance.CurrentlyIn);
                 Assert.False(Button(3).Stars[0].gameObject.activeSelf);
                 Assert.False(Button(4).coin.gameObject.activeSelf);
 
@@ -154,6 +156,7 @@ namespace Tests
                 Assert.Contains("[OpenURL] https://play.google.com/store/apps/details?id=com.example.othergame", game.Output);
                 game.Run("click CrossPromotionAd OnClickExit");
                 Assert.False(ad.gameObject.activeSelf);
+                Assert.False(ad.img.gameObject.activeInHierarchy);
             }
         }
 
