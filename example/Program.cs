@@ -51,7 +51,7 @@ namespace Example
             {
                 return;
             }
-            Scenes.NameCells();
+            Scenes.NameBalls();
             try
             {
                 switch (w[0])

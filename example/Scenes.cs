@@ -24,7 +24,7 @@ namespace Example
             }
         }
 
-        /// <summary>Names the editor's grid cells and the game grid's balls by index once the grid is built, so commands can reach them.</summary>
+        /// <summary>Names the editor's grid cells by index once a scene's grid is built, so commands can reach them.</summary>
         public static void NameCells()
         {
             if (Host.CurrentScene == "LevelBuilder")
@@ -44,17 +44,23 @@ namespace Example
                     cell.gameObject.name = "BrickCell_" + cell.IndexX + "_" + cell.IndexY;
                 }
             }
-            if (Host.CurrentScene == "GameBbl")
+        }
+
+        /// <summary>Names the game grid's balls Ball_X_Y by their cell; the grid is built in GameHandler's Start, so the host calls this before each command.</summary>
+        public static void NameBalls()
+        {
+            if (Host.CurrentScene != "GameBbl")
             {
-                // The grid is built in GameHandler's Start, so its balls are named from the next command on.
-                for (int x = 0; x < GameGrid.instance.AllCells.Count; x++)
+                return;
+            }
+            for (int x = 0; x < GameGrid.instance.AllCells.Count; x++)
+            {
+                for (int y = 0; y < GameGrid.instance.AllCells[x].Count; y++)
                 {
-                    for (int y = 0; y < GameGrid.instance.AllCells[x].Count; y++)
+                    GridBallCell cell = GameGrid.instance.AllCells[x][y];
+                    if (cell != null && cell.ContainedBall != null)
                     {
-                        if (GameGrid.instance.AllCells[x][y] != null && GameGrid.instance.AllCells[x][y].ContainedBall != null)
-                        {
-                            GameGrid.instance.AllCells[x][y].ContainedBall.gameObject.name = "Ball_" + x + "_" + y;
-                        }
+                        cell.ContainedBall.gameObject.name = "Ball_" + x + "_" + y;
                     }
                 }
             }
