@@ -101,7 +101,8 @@ public class LevelButton : MonoBehaviour {
         while (true)
         {
             normalize = 0;
-            startTime = Time.time;
+            // The first rise starts from the random height, so the coins keep their phase.
+            startTime = Time.time - (coin.localPosition.y - bottomPos.y) / 30 * speed;
             // Each half of the bob takes one second, between heights 100 and 130.
             while (normalize < 1)
             {

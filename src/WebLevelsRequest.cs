@@ -56,9 +56,7 @@ public class WebLevelsRequest : MonoBehaviour
     {
         yield return www; 
         WebWaitText.transform.parent.gameObject.SetActive(false);
-        // An error whose response body contains "error" is not shown as a failure here; it goes to
-        // the else branch.
-        if (!string.IsNullOrEmpty(www.error) && !www.text.Contains("error"))
+        if (!string.IsNullOrEmpty(www.error))
         {
             Debug.LogError(www.error);
             SaveAndReadFromFile.instance.MessegeDisplayText.transform.parent.gameObject.SetActive(true);
@@ -69,13 +67,19 @@ public class WebLevelsRequest : MonoBehaviour
             if (load)
             {
                 
-                // Expects a JSON array whose first object has a DATA field; an empty array or a
-                // missing field is not handled.
-                JSONArray arr = JSONNode.Parse(www.text).AsArray;
+                // Expects a JSON array whose first object has a DATA field; a reply that is not an
+                // array, or an empty one, means the level was not found.
+                JSONNode reply = JSONNode.Parse(www.text);
+                JSONArray arr = reply == null ? null : reply.AsArray;
+                if (arr == null || arr.Count == 0)
+                {
+                    SaveAndReadFromFile.instance.MessegeDisplayText.transform.parent.gameObject.SetActive(true);
+                    SaveAndReadFromFile.instance.MessegeDisplayText.text = "level " + LevelBuilderHandler.Data.Level + " was not found";
+                    yield break;
+                }
                 JSONClass cls = (JSONClass)arr[0].AsObject;
-                // ToString on a JSON string wraps it in quotes, so every quote is stripped before
-                // loading.
-                LevelBuilderHandler.Data.LoadWithString(cls["DATA"].ToString().Replace("\"",string.Empty));
+                // Value is the stored text itself, unescaped.
+                LevelBuilderHandler.Data.LoadWithString(cls["DATA"].Value);
             }
             else
             {

@@ -76,6 +76,8 @@ namespace Tests
                 Assert.True(cell.front.gameObject.activeSelf);
                 game.Run("click BrickCell_3_4 SetMainType 0", "click BrickCell_3_4 SetSubType 0");
                 Assert.Equal(Color.gray, cell.main.color);
+                game.Run("click BrickCell_3_4 SetMainType 3");
+                Assert.Equal(ReferanceHandler.instance.Balls[3], cell.main.sprite);
                 Assert.False(cell.front.gameObject.activeSelf);
             }
         }

@@ -73,7 +73,8 @@ namespace Tests
                 Assert.Equal(1, Cell(9, 1).MainType);
                 Assert.Equal(1, Cell(2, 2).SubType);
                 Assert.True(Cell(2, 2).front.gameObject.activeSelf);
-                Assert.Equal(ReferanceHandler.instance.Balls[2], Cell(2, 2).main.sprite);
+                // The game's balls index Balls by the type too.
+                Assert.Equal(ReferanceHandler.instance.Balls[3], Cell(2, 2).main.sprite);
                 game.Run("type LevelInput 3", "click LevelBuilderHandler OnClickSaveLocal");
                 Assert.True(File.Exists(Path.Combine(game.Data, "Resources", "Json", "level3.txt")));
 
@@ -103,6 +104,10 @@ namespace Tests
                         Assert.Equal(cell.IndexX == 2 && cell.IndexY == 2 ? 1 : 0, cell.SubType);
                     }
                 }
+                // A loaded level saves unchanged, with its moves and three-star score.
+                game.Run("type LevelInput 1", "click LevelBuilderHandler OnClickLoad", "click LevelBuilderHandler OnClickSaveLocal");
+                Assert.False(SaveAndReadFromFile.instance.MessegeDisplayText.transform.parent.gameObject.activeSelf);
+                Assert.Contains("\"MovesMax\":\"30\",\"ScoreThree\":\"380\"", File.ReadAllText(Path.Combine(game.Data, "Resources", "Json", "level1.txt")));
             }
         }
 
@@ -134,8 +139,10 @@ namespace Tests
                     game.Run("type UserInput 7", "type LevelInput 5", "type WebLevelInput 5", "click LevelBuilderHandler OnClickLoadWeb");
                     Assert.Equal("loading level 5 with user id of 7", WebLevelsRequest.instance.WebWaitText.text);
                     Assert.True(WebLevelsRequest.instance.WebWaitText.transform.parent.gameObject.activeSelf);
-                    game.Run("wait 0.05");
+                    game.Run("wait 0.05", "click LevelBuilderHandler PlayOnclick");
                     Assert.False(WebLevelsRequest.instance.WebWaitText.transform.parent.gameObject.activeSelf);
+                    Assert.Equal("level 5 was not found", Message());
+                    Assert.Contains("[Error] Level is null", game.Output);
                     PaintLevel(game);
                     game.Run("click LevelBuilderHandler OnClickSave", "wait 0.05");
                     Assert.Equal("level 5 saved for user 7", Message());

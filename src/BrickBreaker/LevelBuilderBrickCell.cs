@@ -27,7 +27,7 @@ namespace BrickBreaker
         public void SetMainType(int type)
         {
             MainType = type;
-            SetGraphics();
+            SetSubType(SubType);
         }
 
         public void SetSubType(int type)
@@ -70,8 +70,8 @@ namespace BrickBreaker
 
             if (MainType <= 6 && MainType > 0)
             {
-                // Types start at 1 and the array at 0, so type 3 uses Balls[2].
-                main.sprite = ReferanceHandler.instance.Balls[MainType - 1];
+                // Indexed by the type itself, as the game's balls are, so type 3 uses Balls[3].
+                main.sprite = ReferanceHandler.instance.Balls[MainType];
             }
 
             if (MainType == 7)

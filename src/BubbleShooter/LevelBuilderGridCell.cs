@@ -28,7 +28,7 @@ public class LevelBuilderGridCell : MonoBehaviour {
     {
         MainType = type;
         
-        SetGraphics();
+        SetSubType(SubType);
     }
     
     public void SetSubType (int type)
@@ -60,7 +60,7 @@ public class LevelBuilderGridCell : MonoBehaviour {
         }
 
         main.color = Color.white;
-        // Type 0 is an empty slot, 1 to 6 map to Balls[0..5], and 7, 8, 9 are special balls; other
+        // Type 0 is an empty slot, 1 to 6 map to Balls[1..6] as in the game, and 7, 8, 9 are special balls; other
         // values keep the previous sprite.
         if (MainType == 0)
         {
@@ -69,7 +69,7 @@ public class LevelBuilderGridCell : MonoBehaviour {
         }
         if (MainType <= 6 && MainType > 0)
         {
-            main.sprite = ReferanceHandler.instance.Balls[MainType - 1];
+            main.sprite = ReferanceHandler.instance.Balls[MainType];
         }
 
         if (MainType == 7)

@@ -157,7 +157,7 @@ public class LevelBuilderHandler : MonoBehaviour {
         }
     }
     
-    bool isConnected;
+    public bool isConnected;
     
     public void OnClickSave()
     {
@@ -175,7 +175,8 @@ public class LevelBuilderHandler : MonoBehaviour {
             return;
         }
         
-        Data = new LevelData();
+        // A loaded level keeps its moves and three-star score.
+        Data = Data ?? new LevelData();
         
         Data.Level = int.Parse(LevelInputField.text);
         
@@ -198,7 +199,7 @@ public class LevelBuilderHandler : MonoBehaviour {
             return;
         }
         
-        Data = new LevelData();
+        Data = Data ?? new LevelData();
         
         Data.Level = int.Parse(LevelInputField.text);
 
@@ -239,7 +240,7 @@ public class LevelBuilderHandler : MonoBehaviour {
     
     public void PlayOnclick()
     {
-        if (Data != null)
+        if (Data != null && Data.Json != null)
         {
             UserId =  int.Parse(UserInputField.text);
             GameHandler.BotTest = false;
@@ -256,7 +257,7 @@ public class LevelBuilderHandler : MonoBehaviour {
     
     public void BotTestOnclick()
     {
-        if (Data != null)
+        if (Data != null && Data.Json != null)
         {
             UserId =  int.Parse(UserInputField.text);
             GameHandler.BotTest = true;

@@ -98,6 +98,7 @@ namespace BubbleShooter
                 cell.SetMainType(cells[i]["MainType"].AsInt);
                 cell.SetSubType(cells[i]["SubType"].AsInt);
             }
+            LevelBuilderHandler.instance.isConnected = LevelBuilderGrid.instance.SearchUnconnectedBalls() == 1;
         }
     }
 }

@@ -3,6 +3,7 @@
 // the levels in memory while it runs. The game reaches it as its HTTP proxy (HTTP_PROXY), so the
 // requests keep the game's own URL.
 using System.Collections.Concurrent;
+using System.Text.Json;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
 
@@ -17,12 +18,12 @@ app.MapPost("/Bbl/GetSet/add_lvl.php", (HttpRequest request) =>
     return "level " + form["LVL"] + " saved for user " + form["ID"];
 });
 
-// Returns the stored level as [{"DATA": level}], or [] when there is none.
+// Returns the stored level as a JSON string field, [{"DATA":"level"}], or [] when there is none.
 app.MapPost("/Bbl/GetSet/get_level.php", (HttpRequest request) =>
 {
     IFormCollection form = request.Form;
     string data;
-    return levels.TryGetValue(form["ID"] + "/" + form["LVL"], out data) ? "[{\"DATA\":" + data + "}]" : "[]";
+    return levels.TryGetValue(form["ID"] + "/" + form["LVL"], out data) ? JsonSerializer.Serialize(new[] { new { DATA = data } }) : "[]";
 });
 
 app.Run("http://127.0.0.1:" + (args.Length > 0 ? args[0] : "8085"));
