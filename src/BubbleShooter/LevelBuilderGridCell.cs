@@ -60,8 +60,8 @@ public class LevelBuilderGridCell : MonoBehaviour {
         }
 
         main.color = Color.white;
-        // Type 0 is an empty slot, 1 to 6 map to Balls[1..6] as in the game, and 7, 8, 9 are special balls; other
-        // values keep the previous sprite.
+        // Type 0 is an empty slot, 1 to 6 map to Balls[1..6] as in the game, and 7, 8, 9 are
+        // special balls; other values keep the previous sprite.
         if (MainType == 0)
         {
             main.color = Color.gray;
