@@ -1,11 +1,10 @@
 using System;
 using Soomla.Store;
 using UnityEngine;
-using IAP = IAPController;
 
 public class IAPController : MonoBehaviour
 {
-    public static IAP instance;
+    public static IAPController instance;
 
     private void Awake()
     {
@@ -17,8 +16,6 @@ public class IAPController : MonoBehaviour
     /// </summary>
     public void BuyIAP(string id, Action action)
     {
-        {
-            IAPMobile.instance.Buy(id, action);
-        }
+        IAPMobile.instance.Buy(id, action);
     }
 }

@@ -90,7 +90,7 @@ public class ReferanceHandler : MonoBehaviour
 
 
         // Only reached when every copy is active, so the pool grows by one each time demand peaks.
-        GameObject newPrefab = Instantiate(prefab) as GameObject;
+        GameObject newPrefab = Instantiate(prefab);
         Pool[prefab].Add(newPrefab);
         return newPrefab;
     }

@@ -77,7 +77,7 @@ public class WebLevelsRequest : MonoBehaviour
                     SaveAndReadFromFile.instance.MessegeDisplayText.text = "level " + LevelBuilderHandler.Data.Level + " was not found";
                     yield break;
                 }
-                JSONClass cls = (JSONClass)arr[0].AsObject;
+                JSONClass cls = arr[0].AsObject;
                 // Value is the stored text itself, unescaped.
                 LevelBuilderHandler.Data.LoadWithString(cls["DATA"].Value);
             }

@@ -20,7 +20,7 @@ namespace BrickBreaker {
 		void FixedUpdate() {
       // Looks one brick height ahead along the travel direction, so bounces happen before contact.
       RaycastHit2D hit = Physics2D.Raycast(
-          (Vector2)transform.position, (Vector2)transform.up, BricksHandler.instnace.BrickSize.y, mask);
+          transform.position, transform.up, BricksHandler.instnace.BrickSize.y, mask);
       if (hit.collider != null) {
 				Vector3 rot = Vector3.Reflect(transform.up, hit.normal);
 				transform.up = rot;

@@ -46,7 +46,7 @@ namespace BrickBreaker {
 
       for (int x = 0; x < XCount; x++) {
         for (int y = 0; y < YCount; y++) {
-          GameObject brick = (GameObject)Instantiate(BrickPrefab);
+          GameObject brick = Instantiate(BrickPrefab);
           // Columns are centred around x = 0 and rows hang below the top edge; with width 11, the
           // first brick sits at (-5, top - 0.25).
           brick.transform.position = new Vector3(

@@ -39,7 +39,7 @@ public class LevelBuilderGrid : MonoBehaviour {
         int sizeX = 10;
         int sizeY = 50;
         
-        WorldSize = (Vector3)BallsParent.GetComponent<RectTransform>().sizeDelta;
+        WorldSize = BallsParent.GetComponent<RectTransform>().sizeDelta;
         // Ten balls fill the parent width, so a 1000-wide parent gives a ball size of 100.
         BallRadius = WorldSize.x / sizeX;
         TopMoveY = BallsParent.localPosition.y;
@@ -71,7 +71,7 @@ public class LevelBuilderGrid : MonoBehaviour {
                     continue;
                 }
                 
-                GameObject cell = (GameObject)Instantiate(prefab);
+                GameObject cell = Instantiate(prefab);
                 cell.transform.SetParent(BallsParent, false);
                 LevelBuilderGridCell cellScript = cell.GetComponent<LevelBuilderGridCell>();
                 cellScript.SetIndexes(x, y);
