@@ -24,15 +24,14 @@ public class BallPathScript : MonoBehaviour {
 		float timeSetter = 0f - (timeMultiple * IndexPath);
 		// One-second cycle: grows to 1.5x scale over the first half, shrinks back over the second.
 		float t = (Time.time - timeSetter) % 1;
-		float t2 = t / 1;
 
-		if (t2 < 0.5f)
+		if (t < 0.5f)
 		{
-			transform.localScale = Vector3.Lerp(scaleSource, scaleSource * 1.5f, t2 * 2);
+			transform.localScale = Vector3.Lerp(scaleSource, scaleSource * 1.5f, t * 2);
 		}
 		else
 		{
-			transform.localScale = Vector3.Lerp(scaleSource * 1.5f, scaleSource, (t2 - 0.5f) * 2);
+			transform.localScale = Vector3.Lerp(scaleSource * 1.5f, scaleSource, (t - 0.5f) * 2);
 		}
 	}
 }
