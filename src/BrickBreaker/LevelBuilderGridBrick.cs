@@ -15,7 +15,7 @@ namespace BrickBreaker
 
         public List<LevelBuilderBrickCell> AllCells = new List<LevelBuilderBrickCell>();
 
-        private float BallRadius = 0;
+        private float CellWidth = 0;
         private Vector3 WorldSize;
         private float TopMoveY = 0;
         private float BottomMoveY = 0;
@@ -31,22 +31,22 @@ namespace BrickBreaker
         {
             // Cell width is the parent width / 11 and height half of that. With an 1100-wide
             // parent, cells are 100 by 50, and rows are 50 apart, so they touch.
-            int sizeX = 11;
-            int sizeY = 15;
+            int sizeX = BricksHandler.XCount;
+            int sizeY = BricksHandler.YCount;
 
             //The world size of our camera area, here we use the canvas rect since we work in UI world not physics world and the canvas is designed to fill the camera area
             WorldSize = BallsParent.GetComponent<RectTransform>().sizeDelta;
 
-            //This calculate the radius of each circle we use to show each ball
-            BallRadius = WorldSize.x / sizeX;
+            //This calculates the width of each cell
+            CellWidth = WorldSize.x / sizeX;
 
             //This calculates the top and bottom vertical limits of the grid
             TopMoveY = BallsParent.localPosition.y;
-            // With sizeY 15 the factor is -1, so this equals TopMoveY plus 0.85 × BallRadius.
-            BottomMoveY = BallsParent.localPosition.y - (BallRadius * .85f * (sizeY - 16));
+            // With sizeY 15 the factor is -1, so this equals TopMoveY plus 0.85 × CellWidth.
+            BottomMoveY = BallsParent.localPosition.y - (CellWidth * .85f * (sizeY - 16));
 
             //This sets the size of each grid cell prefab
-            prefab.GetComponent<RectTransform>().sizeDelta = new Vector2(BallRadius, BallRadius / 2);
+            prefab.GetComponent<RectTransform>().sizeDelta = new Vector2(CellWidth, CellWidth / 2);
 
             //This calls the methods to create the grid after all setup are done
             CreateGrid(sizeX, sizeY);
@@ -65,23 +65,23 @@ namespace BrickBreaker
                     AllCells.Add(null);
 
                     //Instantiate the new prefab and set it's parent to the canvas
-                    GameObject Ball = Instantiate(prefab);
+                    GameObject cell = Instantiate(prefab);
                     // Passing false keeps the prefab's local layout relative to the canvas instead
                     // of its world position.
-                    Ball.transform.SetParent(BallsParent, false);
+                    cell.transform.SetParent(BallsParent, false);
 
-                    LevelBuilderBrickCell TempCell = Ball.GetComponent<LevelBuilderBrickCell>();
+                    LevelBuilderBrickCell cellScript = cell.GetComponent<LevelBuilderBrickCell>();
 
-                    TempCell.SetIndexes(x, y);
+                    cellScript.SetIndexes(x, y);
 
                     //Setting new object to our list of cell element
-                    AllCells[AllCells.Count - 1] = TempCell;
+                    AllCells[AllCells.Count - 1] = cellScript;
 
                     //Set the position with respect to it's index
-                    Ball.transform.localPosition = GetBrickFirstPosition(x, y);
+                    cell.transform.localPosition = GetBrickFirstPosition(x, y);
 
                     //Last calling the SetActive to enable it
-                    Ball.SetActive(true);
+                    cell.SetActive(true);
                 }
             }
         }
@@ -90,10 +90,10 @@ namespace BrickBreaker
         private Vector3 GetBrickFirstPosition(float x, float y)
         {
             //Calculation for x-axis coordinate
-            float fx = (BallRadius * x) - (WorldSize.x * 0.50f);
+            float fx = (CellWidth * x) - (WorldSize.x * 0.50f);
 
             //Calculation for y-axis coordinate
-            float fy = -(BallRadius * 0.50f * y);
+            float fy = -(CellWidth * 0.50f * y);
 
             // Column 0 starts at minus half the width and rows go down from 0. With width 1100: x
             // 0 gives -550, x 10 gives 450, and y 14 gives -700.
