@@ -88,7 +88,6 @@ namespace BubbleShooter
                 if (cell != null)
                 {
                     cell.SetMainType(0);
-                    cell.SetSubType(0);
                 }
             }
             JSONArray cells = Json["Cells"].AsArray;
